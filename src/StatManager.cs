@@ -1,0 +1,10 @@
+using UnityEngine;
+using PlayBento;
+
+public class StatManager : MonoBehaviour
+{
+    public static void LogEvent(string eventName)
+    {
+        PlayBento.Analytic.LogEvent(eventName,null);
+    }
+}
