@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms;
 using PlayBento;
 
 public class GameManager : MonoBehaviour

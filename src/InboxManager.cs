@@ -122,7 +122,7 @@ public class InboxManager : MonoBehaviour
 	public void AcceptGift0 ()
 	{
 			lastAccept = page * MaxIndex;
-			SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+			SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 			ShowDialog ();
 		
 	}
@@ -130,21 +130,21 @@ public class InboxManager : MonoBehaviour
 	public void AcceptGift1 ()
 	{
 			lastAccept = page * MaxIndex + 1;
-			SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+			SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 			ShowDialog ();
 	}
 	
 	public void AcceptGift2 ()
 	{
 			lastAccept = page * MaxIndex + 2;
-			SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+			SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 			ShowDialog ();
 	}
 
 	public void AcceptGift3 ()
 	{
 		lastAccept = page * MaxIndex + 3;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 		
 	}
@@ -152,21 +152,21 @@ public class InboxManager : MonoBehaviour
 	public void AcceptGift4 ()
 	{
 		lastAccept = page * MaxIndex + 4;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 	}
 	
 	public void AcceptGift5 ()
 	{
 		lastAccept = page * MaxIndex + 5;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 	}
 
 	public void AcceptGift6 ()
 	{
 		lastAccept = page * MaxIndex + 6;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 		
 	}
@@ -174,21 +174,21 @@ public class InboxManager : MonoBehaviour
 	public void AcceptGift7 ()
 	{
 		lastAccept = page * MaxIndex + 7;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 	}
 	
 	public void AcceptGift8 ()
 	{
 		lastAccept = page * MaxIndex + 8;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 	}
 	
 	public void AcceptGift9 ()
 	{
 		lastAccept = page * MaxIndex + 9;
-		SocialHelper.AcceptGift (new NorriLix.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
+		SocialHelper.AcceptGift (new PlayBento.Social.SocialSuccessCallback (CallbackAcceptGift), SocialHelper.gift [lastAccept].id);
 		ShowDialog ();
 		
 	}

@@ -16,7 +16,7 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 
-	public static void PlaySound(AudioSource source,AudioClip clip,bool loop){
+	public static void PlaySound(AudioSource source,AudioClip clip,bool loop=false){
 		if(soundOn){
 			source.loop=loop;
 			source.clip=clip;

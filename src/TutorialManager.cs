@@ -1,6 +1,4 @@
 using UnityEngine;
-using NorriLix.Ads;
-using NorriLix.Social;
 
 public class TutorialManager : MonoBehaviour
 {

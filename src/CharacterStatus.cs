@@ -1,0 +1,5 @@
+[System.Serializable]
+public class CharacterStatus
+{
+	public bool nowWalk;
+}
