@@ -5,13 +5,18 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Register()
 	{
 		EngineHost.RegisterScene("Title", 0, Title);
-		EngineHost.RegisterScene("NewMenu", 1, null);
+		EngineHost.RegisterScene("NewMenu", 1, NewMenu);
 		EngineHost.RegisterScene("Story", 2, null);
+		EngineHost.RegisterScene("Game", 3, Game);
+		EngineHost.RegisterScene("Shop", 4, Shop);
+		EngineHost.RegisterScene("Leaderboard", 5, Leaderboard);
+		EngineHost.RegisterScene("Inbox", 6, Inbox);
+		EngineHost.RegisterScene("Generator", 7, Generator);
 	}
 
 	// The objects that live through scene loads; each scene makes the missing ones, as if launched from it.
@@ -41,6 +46,8 @@ public static class Scenes
 			{ "buttonAskReset", 2 }, { "buttonAskExit", 2 }, { "askLabel", 2 } });
 		With<Animation>(title, "logo", "tida", "titlePanel", "exitPanel", "settingPanel", "specialPanel", "creditPanel");
 		With<UISprite>(title, "buttonSound", "buttonLanguage");
+		Hide(title, "people", "settingPanel", "specialPanel", "creditPanel", "askResetPanel", "askExitPanel", "blackTransparent",
+			"resetTutorial", "resetGame", "loadingImg");
 		EngineHost.RegisterResource("Cheer", EngineHost.Prefab("Cheer", cheer =>
 			Fill(Child(cheer, "Panel").AddComponent<CheerInterfaceManager>(), null)));
 	}
@@ -83,6 +90,16 @@ public static class Scenes
 		if (type == typeof(GameObject)) return go;
 		if (type == typeof(Transform)) return go.transform;
 		return go.AddComponent(type);
+	}
+
+	// Placeholders that the scene holds inactive until the script shows them.
+	static void Hide(MonoBehaviour script, params string[] fields)
+	{
+		foreach (string name in fields)
+		{
+			object value = script.GetType().GetField(name).GetValue(script);
+			foreach (GameObject go in value as GameObject[] ?? new[] { (GameObject)value }) go.SetActiveRecursively(false);
+		}
 	}
 
 	// Adds a component the script reads from its placeholder objects (single fields and arrays).
