@@ -394,7 +394,7 @@ public class GameManager : MonoBehaviour
 				countNPCInScene ++;
 				break;
 
-			case "businessMan" :
+			case "businessman" :
 				GameObject bizMan = (GameObject)Instantiate(npcBizMan, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;

@@ -1490,7 +1490,7 @@ public class NPCControl : MonoBehaviour {
 					gameManager.xmasMoneyBonus = true;
 					guiGameControl.ShowCoinFX();
 				}
-				if(npcName.IndexOf("happy") != -1) {
+				if(npcName.IndexOf("heart") != -1) {
 					gameManager.xmasHappyBonus = true;
 				}
 				
@@ -1535,7 +1535,7 @@ public class NPCControl : MonoBehaviour {
 					if(npcName.IndexOf("money") != -1) {
 						gameManager.xmasMoneyBonus = false;
 					}
-					if(npcName.IndexOf("happy") != -1) {
+					if(npcName.IndexOf("heart") != -1) {
 						gameManager.xmasHappyBonus = false;
 					}
 					

@@ -113,7 +113,7 @@ public class PopUpManager : MonoBehaviour
 
     public void OnGetMeAndFriends()
     {
-        SocialHelper.GetTopWorld(CallbackGetScore,50);
+        SocialHelper.GetTopFriend(CallbackGetScore,50);
     }
     public void CallbackGetScore()
     {

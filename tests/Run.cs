@@ -9,7 +9,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A fresh engine run for one test: its own empty persistent folder, the game's static state as at launch,
+// A fresh engine run for one test: its own empty persistent folder, the game's and the SDKs' static state as at launch,
 // and the example's scenes and commands.
 public class Run : IDisposable
 {
@@ -18,8 +18,9 @@ public class Run : IDisposable
 
 	static Run()
 	{
-		foreach (Type type in typeof(DataManager).Assembly.GetTypes())
+		foreach (Type type in typeof(DataManager).Assembly.GetTypes().Concat(typeof(PlayBento.Ad).Assembly.GetTypes()))
 		{
+			if (type.Namespace == "UnityEngine") continue;
 			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!f.IsInitOnly && !f.IsLiteral && !type.ContainsGenericParameters) launchState.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
@@ -39,6 +40,7 @@ public class Run : IDisposable
 		foreach (string c in commands) Commands.Run(c);
 	}
 
+	public object Get(string path) { return Commands.Eval(path); }
 	public T Find<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
 	public string Show(string path) { return Commands.Show(Commands.Eval(path)); }
 	public string File(string name) { return System.IO.File.ReadAllText(Path.Combine(Dir, name)); }

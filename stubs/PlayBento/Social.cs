@@ -32,7 +32,7 @@ namespace PlayBento
 		public delegate void SocialCallback ();
 
 		// JSON: {"player":{id,firstName,lastName,score}, "friends":[...], "others":[...],
-		// "gifts":[{requestId,senderId,firstName}], "noReply":false (requests then never answer)}
+		// "gifts":[{requestId,senderId,firstName}], "noReply":true (the server never answers: timeouts)}
 		class State
 		{
 			public UserInfo player = null;

@@ -61,7 +61,7 @@ namespace UnityEngine
 			{
 				Collider col = c as Collider;
 				if (col == null || !col.enabled || !col.gameObject.activeInHierarchy || (layerMask & (1 << col.gameObject.layer)) == 0) continue;
-				if (col.Top(ray.origin, out top) && top > best && top <= ray.origin.y && ray.origin.y - top <= distance)
+				if (col.Top(ray.origin, out top) && top > best && top <= ray.origin.y)
 				{
 					best = top;
 					hit.collider = col;
