@@ -92,24 +92,25 @@ public static partial class Scenes
 		return go.AddComponent(type);
 	}
 
-	// Placeholders that the scene holds inactive until the script shows them.
-	static void Hide(MonoBehaviour script, params string[] fields)
+	// The placeholder objects of these fields (single fields and arrays).
+	static IEnumerable<GameObject> Objects(MonoBehaviour script, string[] fields)
 	{
 		foreach (string name in fields)
 		{
 			object value = script.GetType().GetField(name).GetValue(script);
-			foreach (GameObject go in value as GameObject[] ?? new[] { (GameObject)value }) go.SetActiveRecursively(false);
+			foreach (GameObject go in value as GameObject[] ?? new[] { (GameObject)value }) yield return go;
 		}
 	}
 
-	// Adds a component the script reads from its placeholder objects (single fields and arrays).
+	// Placeholders that the scene holds inactive until the script shows them.
+	static void Hide(MonoBehaviour script, params string[] fields)
+	{
+		foreach (GameObject go in Objects(script, fields)) go.SetActiveRecursively(false);
+	}
+
+	// Adds a component the script reads from its placeholder objects.
 	static void With<T>(MonoBehaviour script, params string[] fields) where T : Component
 	{
-		foreach (string name in fields)
-		{
-			object value = script.GetType().GetField(name).GetValue(script);
-			foreach (GameObject go in value as GameObject[] ?? new[] { (GameObject)value })
-				if (go.GetComponent<T>() == null) go.AddComponent<T>();
-		}
+		foreach (GameObject go in Objects(script, fields)) if (go.GetComponent<T>() == null) go.AddComponent<T>();
 	}
 }
