@@ -110,14 +110,15 @@ public class ShopTests
 		{
 			run.Do(ToMenu);
 			Assert.False(run.Printed("Ad.Show VIDEO"));
-			run.Do("send EventManager OnEnterGameplay", "load NewMenu", "wait 0.1");
+			run.Do("pref SelectedLevel 1", "load Game", "wait 1", "send GuiGameControl PauseGame");
+			Assert.True(run.Printed("ShowAd"));
+			run.Do("load NewMenu", "wait 0.1");
 			Assert.True(run.Printed("Ad.Show VIDEO"));
 			Assert.True(run.Printed("OnVideoFinished"));
 			Assert.False(AudioListener.pause);
 			EngineHost.Lines.Clear();
-			run.Do("load NewMenu", "wait 0.1", "send EventManager OnPause", "send EventManager OnEnterResult", "send EventManager ShowMoreApps");
+			run.Do("load NewMenu", "wait 0.1", "send EventManager ShowMoreApps");
 			Assert.False(run.Printed("Ad.Show VIDEO"));
-			Assert.Equal(2, EngineHost.Lines.Count(l => l == "ShowAd"));
 			Assert.True(run.Printed("Chartboost.showMoreApps"));
 			run.NoErrors();
 		}
@@ -262,7 +263,7 @@ public class ShopTests
 			}
 			finally { NorriLix.IAP.paid = false; }
 			EngineHost.Lines.Clear();
-			run.Do("send EventManager OnEnterGameplay", "load NewMenu", "wait 0.1", "send EventManager OnPause", "send EventManager OnEnterResult");
+			run.Do("pref SelectedLevel 1", "load Game", "wait 1", "send GuiGameControl PauseGame", "load NewMenu", "wait 0.1");
 			Assert.False(run.Printed("Ad.Show"));
 			Assert.False(run.Printed("ShowAd"));
 		}
