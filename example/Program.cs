@@ -88,18 +88,24 @@ public static class Commands
 		Type type = FindType(typeName);
 		Component target = Scene(type);
 		object value = arg;
+		MethodInfo m = type.GetMethod(method, All);
+		ParameterInfo[] p = m.GetParameters();
 		if (arg != null && arg.StartsWith("\"")) value = arg.Trim('"');
+		else if (arg != null && p.Length == 1 && p[0].ParameterType.IsPrimitive) value = Convert.ChangeType(arg, p[0].ParameterType, CultureInfo.InvariantCulture);
 		else if (arg != null)
 		{
-			object field = target != null ? Member(target, arg) : null;
+			object field = target != null ? Member(target, arg, false) : null;
 			value = field ?? GameObject.Find(arg);
 		}
-		if (target != null && type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) != null)
+		// A button the UI toolkit would not let the user press: hidden, or its collider off.
+		GameObject button = value as GameObject;
+		if (button != null && (!button.active || button.GetComponent<Collider>() != null && !button.GetComponent<Collider>().enabled))
+			EngineHost.Log(arg + " can't be pressed now");
+		else if (target != null && !m.IsStatic)
 			target.SendMessage(method, value);
 		else
 		{
-			MethodInfo m = type.GetMethod(method, All);
-			object result = m.Invoke(null, m.GetParameters().Length == 0 ? null : new[] { value });
+			object result = m.Invoke(null, p.Length == 0 ? null : new[] { value });
 			if (result is IEnumerator && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
 		}
 		EngineHost.Frame();
@@ -141,12 +147,13 @@ public static class Commands
 		return Index(value, part);
 	}
 
-	static object Member(object target, string part)
+	static object Member(object target, string part, bool required = true)
 	{
 		string name = part.Split('[')[0];
 		Type type = target.GetType();
 		FieldInfo f = type.GetField(name, All);
 		PropertyInfo p = f == null ? type.GetProperty(name, All) : null;
+		if (f == null && p == null && required) throw new ArgumentException("no member " + part + " of " + type.Name);
 		if (f == null && p == null) return null;
 		return Index(f != null ? f.GetValue(target) : p.GetValue(target), part);
 	}
@@ -167,7 +174,7 @@ public static class Commands
 	{
 		foreach (Assembly a in new[] { typeof(DataManager).Assembly, typeof(GameObject).Assembly })
 		{
-			Type t = a.GetType(name);
+			Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
 			if (t != null) return t;
 		}
 		throw new ArgumentException("no type " + name);
@@ -181,6 +188,6 @@ public static class Commands
 			foreach (object o in (IList)value) s += (s.Length > 0 ? ", " : "") + Show(o);
 			return "[" + s + "]";
 		}
-		return Convert.ToString(value, CultureInfo.InvariantCulture) ?? "null";
+		return value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture);
 	}
 }

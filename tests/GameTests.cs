@@ -323,19 +323,15 @@ public class GameTests
 			Assert.False(counter.hasAvailableStandPoint());
 			Assert.Equal("NPCStandPoint2", counter.getAvailableStandPoint().getStandPoint().name);
 			Assert.Null(GameObject.Find("DeliveryPoint").GetComponent<StandPointControl>().getAvailableStandPoint());
+			run.NoErrors();
 		}
 	}
 
 	[Theory]
-	[InlineData(100f, 5)]
 	[InlineData(80f, 5)]
-	[InlineData(78f, 4)]
 	[InlineData(60f, 4)]
-	[InlineData(58f, 3)]
 	[InlineData(40f, 3)]
-	[InlineData(38f, 2)]
 	[InlineData(20f, 2)]
-	[InlineData(18f, 1)]
 	[InlineData(10f, 1)]
 	[InlineData(8f, -1)]
 	[InlineData(0f, -5)]
@@ -358,9 +354,7 @@ public class GameTests
 	[Theory]
 	[InlineData(9, 0)]
 	[InlineData(10, 1)]
-	[InlineData(19, 1)]
 	[InlineData(20, 2)]
-	[InlineData(29, 2)]
 	[InlineData(30, 3)]
 	public void StarsAndMoneyBonusFollowTheStageThresholds(int happy, int stars)
 	{

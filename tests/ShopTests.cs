@@ -97,9 +97,14 @@ public class ShopTests
 			Assert.Equal("Leaderboard", Application.loadedLevelName);
 			run.Do("load NewMenu", "wait 0.1", "send PopUpManager ClickCloseLogin");
 			Assert.Contains("ShowCheerLogin=\"0\"", run.File("Data/playerprofile.xml"));
+			PopUpManager popUp = run.Find<PopUpManager>();
+			popUp.gameObject.SetActiveRecursively(true);
+			run.Do("send PopUpManager ClickClose");
+			Assert.False(popUp.gameObject.active);
 			run.Do("send PopUpManager GoToShop");
 			Assert.Equal("Shop", Application.loadedLevelName);
 			Assert.True(run.Printed("HideAd"));
+			run.NoErrors();
 		}
 	}
 

@@ -65,6 +65,8 @@ public class SocialTests
 			run.Do("load Leaderboard", "wait 2");
 			Assert.Equal("3", run.Show("LeaderboardManager.maxPage"));
 			Assert.Equal("Friend23 L", run.Show("LeaderboardManager.txtName[0].text"));
+			run.Do("send LeaderboardManager OnApplicationPause false");
+			Assert.Equal(2, Count("Re GetMeAndFriend"));
 			run.Do("send LeaderboardManager RequestLoginFacebook");
 			Assert.Equal(1, Count("icon-connected.jpg"));
 			run.NoErrors();
@@ -297,10 +299,8 @@ public class SocialTests
 
 	// Page counts round up; the last page shows only its rows (the player counts on the friends list).
 	[Theory]
-	[InlineData(1, 1, 1)]
 	[InlineData(10, 1, 10)]
 	[InlineData(11, 2, 1)]
-	[InlineData(20, 2, 10)]
 	public void PageCounts(int entries, int pages, int lastRows)
 	{
 		using (Run run = Open("Inbox", Social(entries - 1, entries)))

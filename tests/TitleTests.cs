@@ -162,6 +162,7 @@ public class TitleTests
 			Assert.True(run.Printed("Scene 'Story' is not built here"));
 			Assert.Contains("<Story id=\"1\" hasPass=\"1\"", run.File("Data/StoryProfile.xml"));
 			Assert.Equal(1, PlayerPrefs.GetInt("StoryID"));
+			run.NoErrors();
 		}
 	}
 
@@ -243,6 +244,7 @@ public class TitleTests
 			run.Do("send TextManager Init");
 			Assert.True(run.Printed("TextManager: Init: Duplicate key"));
 			Assert.Equal("แน่ใจหรือไม่?", TextManager.GetText("AreYouSure"));
+			run.NoErrors();
 		}
 	}
 }
