@@ -207,6 +207,8 @@ public class GameTests
 			run.Do("load Game", "wait 0.1");
 			Assert.All(Gui.skill, s => Assert.False(s.GetComponent<Collider>().enabled));
 			Assert.Equal("1C", Gui.skill[0].transform.FindChild("Background").GetComponent<UISprite>().spriteName);
+			run.Do("send GuiGameControl UseSkill skill[2]", "wait 0.5");
+			Assert.False(Manager.activeSkill[2]);
 			run.NoErrors();
 		}
 	}
