@@ -112,12 +112,9 @@ public class SpecialItem
 	[XmlAttribute] public int HasItem;
 }
 
-// Same shape as SpecialItems: id attribute, Price and JewelPrice elements.
-public class ShopItem
+// The same record as SpecialItems: id attribute, Price and JewelPrice elements.
+public class ShopItem : SpecialItems
 {
-	[XmlAttribute("id")] public string id;
-	[XmlElement("Price")] public int Price;
-	[XmlElement("JewelPrice")] public int JewelPrice;
 }
 
 public class Item
