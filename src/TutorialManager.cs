@@ -517,6 +517,12 @@ public class TutorialManager : MonoBehaviour
 						panelMenu[4].SetActiveRecursively(false);
 						panelMenu[5].SetActiveRecursively(false);
 						filer.SetActiveRecursively(false);
+						SetOtherUIActive(otherMenuUI_1);
+						SetOtherUIActive(otherMenuUI_2);
+						SetOtherUIActive(otherMenuUI_3);
+						SetOtherUIActive(otherMenuUI_4);
+						SetOtherUIActive(otherMenuUI_5);
+						SetOtherUIActive(otherMenuUI_6);
 						DataManager.player.profile[0].TutorialMenu =1;
 						break;
 				

@@ -71,8 +71,10 @@ public class ShopTests
 			Assert.True(Active(run, "TutorialManager.panelMenu[0]"));
 			Assert.False(Active(run, "TutorialManager.askExitTutorial"));
 			run.Do(MenuTutorial[0], MenuTutorial[1]);
+			Assert.False(Active(run, "TutorialManager.otherMenuUI_2[0]"));
 			run.Do(CloseMenuTutorial);
 			Assert.False(Active(run, "TutorialManager.panelMenu[1]"));
+			Assert.True(Active(run, "TutorialManager.otherMenuUI_2[0]"));
 			Assert.False(TutorialManager.isShowTutorial);
 			Assert.Contains("TutorialMenu=\"1\"", run.File("Data/playerprofile.xml"));
 			Assert.Contains("GetBonusMenu=\"0\"", run.File("Data/playerprofile.xml"));
