@@ -209,6 +209,12 @@ public class InboxManager : MonoBehaviour
 			profileImgs.RemoveAt (lastAccept);
 			shopProfile.myJewel++;
 			DataManager.SaveData ();
+			if (SocialHelper.gift.Count % MaxIndex == 0)
+				maxPage = SocialHelper.gift.Count / MaxIndex;
+			else
+				maxPage = SocialHelper.gift.Count / MaxIndex + 1;
+			if (page > 0 && page >= maxPage)
+				page = maxPage - 1;
 			hideInboxProfile ();
 			showInboxProfile (page);					
 		}

@@ -218,8 +218,15 @@ public class SocialTests
 			Assert.Equal("Gift accepted! You got 1 jewel.", run.Show("InboxManager.textDialog.text"));
 			Assert.Contains("<Jewel>1</Jewel>", run.File("Data/ShopProfile.xml"));
 			Assert.Equal("Friend\n2", run.Show("InboxManager.txtName[0].text"));
-			run.Do("send InboxManager HideDialog", "load Inbox", "wait 2");
-			Assert.Equal("Friend\n2", run.Show("InboxManager.txtName[0].text"));
+			run.Do("send InboxManager HideDialog", "send InboxManager AcceptGift0", "wait 0.1");
+			Assert.Equal("1", run.Show("InboxManager.maxPage"));
+			Assert.Equal("False", run.Show("InboxManager.nextButton.active"));
+			run.Do("load Inbox", "wait 2");
+			Assert.Equal("Friend\n3", run.Show("InboxManager.txtName[0].text"));
+			SetSocial(run, Social(12, 12));
+			run.Do("load Inbox", "wait 2", "send InboxManager NextPage", "send InboxManager AcceptGift0", "send InboxManager AcceptGift0");
+			Assert.Equal("0", run.Show("InboxManager.page"));
+			Assert.Equal("Friend\n1", run.Show("InboxManager.txtName[0].text"));
 			run.Do("key Escape", "wait 3");
 			Assert.Equal("Leaderboard", Application.loadedLevelName);
 			run.NoErrors();
