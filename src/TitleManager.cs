@@ -325,7 +325,7 @@ public class TitleManager : MonoBehaviour {
 
 			if(button == buttonCloseCredit)
 			{
-				canBack = true;
+				canBack = false;
 				loading = true;
 				creditPanel.GetComponent<Animation>().Play("EaseUp2");
 				settingPanel.SetActiveRecursively(true);

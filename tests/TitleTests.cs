@@ -104,7 +104,11 @@ public class TitleTests
 			Assert.True(title.creditPanel.active);
 			run.Do("key Escape");
 			Assert.False(title.askExitPanel.active);
-			run.Do("wait 1", "send TitleManager ClickButton buttonCloseCredit", "wait 1", "send TitleManager ClickButton buttonCloseSetting", "wait 1");
+			run.Do("wait 1", "send TitleManager ClickButton buttonCloseCredit", "wait 1", "key Escape");
+			Assert.False(title.askExitPanel.active);
+			run.Do("send TitleManager ClickButton buttonCloseSetting", "wait 1", "key Escape");
+			Assert.True(title.askExitPanel.active);
+			run.Do("send TitleManager ClickButton buttonAskExit[0]");
 			Assert.False(title.blackTransparent.active);
 			run.Do("send TitleManager ClickButton buttonSpecial");
 			Assert.True(title.specialPanel.active);
