@@ -97,9 +97,9 @@ public static class Commands
 			object field = target != null ? Member(target, arg, false) : null;
 			value = field ?? GameObject.Find(arg);
 		}
-		// A button the UI toolkit would not let the user press: hidden, or its collider off.
+		// A button the UI toolkit would not let the user press: hidden (an object name Find misses), or its collider off.
 		GameObject button = value as GameObject;
-		if (button != null && (!button.active || button.GetComponent<Collider>() != null && !button.GetComponent<Collider>().enabled))
+		if (arg != null && value == null || button != null && (!button.active || button.GetComponent<Collider>() != null && !button.GetComponent<Collider>().enabled))
 			EngineHost.Log(arg + " can't be pressed now");
 		else if (target != null && !m.IsStatic)
 			target.SendMessage(method, value);
