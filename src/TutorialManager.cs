@@ -622,6 +622,7 @@ public class TutorialManager : MonoBehaviour
 			boards.SetLoading(false);
 			boards.SetPanel(false, false, true);
 			filer.SetActiveRecursively(false);
+			isShowTutorial = false;
 		}
 	}
 

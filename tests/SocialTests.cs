@@ -122,8 +122,13 @@ public class SocialTests
 	[Fact]
 	public void L4_FailedLoginCancelTimeoutAndOffline()
 	{
-		using (Run run = Open("Leaderboard", "{}"))
+		using (Run run = Open("Leaderboard", "{}", "TutorialSocial=\"0\""))
 		{
+			run.Do("send TutorialManager OnClickNext ButtonNextSocial1", "send TutorialManager OnClickNext ButtonNextSocial1", "send TutorialManager OnClickNext FrameSocial2", "wait 0.1");
+			Assert.Equal("True", run.Show("TutorialManager.panelSocial[0].active"));
+			run.Do("send TutorialManager OnClose ButtonCloseSocial", "send TutorialManager ClickConfirm ButtonYes", "key Escape", "wait 2.2");
+			Assert.Equal("NewMenu", Application.loadedLevelName);
+			run.Do("load Leaderboard", "wait 2");
 			run.Do("send LeaderboardManager RequestLoginFacebook");
 			Assert.Equal("True", run.Show("LeaderboardManager.panelLogin.active"));
 			Assert.Equal("False", run.Show("LeaderboardManager.panelLoading[0].active"));
