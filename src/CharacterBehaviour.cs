@@ -55,6 +55,9 @@ public class CharacterBehaviour : MonoBehaviour
 				getAngle = this.SetAngle(nowPath.corners[point], Character);
 			}
 		}
+		if (point < 0) {
+			this.charStatus.nowWalk = false;
+		}
 		
 		while (this.charStatus.nowWalk) {
 			if (point >= 0) {

@@ -262,6 +262,7 @@ public class PlayerControl : CharacterBehaviour {
 				activeTouchScreen.SetActive(new Vector3(hit.transform.position.x,0f,hit.transform.position.z));
 				getNPCStand = hit.collider.gameObject.GetComponent<NpcStandPoint>();
 				npc = getNPCStand.GetNPC();
+				if(npc==null) yield break;
 				PlayAnimation("idle", "stand2");
 				clearState = "none";
 				GameObject _playTarget = npc.transform.FindChild("BackPoint").gameObject;
@@ -304,11 +305,13 @@ public class PlayerControl : CharacterBehaviour {
 		if(Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask)) {
 			if(clearState=="clear_askinfo") {
 				if(hit.collider.tag!="AskInfo") {
+					CancelClear();
 					StopAllCoroutines();
 					StartCoroutine(PlayerMove(inputPosition));
 				}
 			} else if(clearState=="clear_buybook") {
 				if(hit.collider.tag!="Counter") {
+					CancelClear();
 					StopAllCoroutines();
 					StartCoroutine(PlayerMove(inputPosition));
 				}
