@@ -19,11 +19,11 @@ public class StandPointControl : MonoBehaviour {
 	
 	public bool hasAvailableStandPoint(){
 		foreach(StandPoint point in standPoint){
-			if(!point.isAvailable()){
-				return false;
+			if(point.isAvailable()){
+				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 }
 
