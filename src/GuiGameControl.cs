@@ -584,7 +584,9 @@ public class GuiGameControl : MonoBehaviour
 		{
 			if (d.id == id)
 			{
-				Material material = new Material(Shader.Find("Unlit/Transparent"));
+				if (characterMaterial == null)
+					characterMaterial = new Material(Shader.Find("Unlit/Transparent"));
+				Material material = characterMaterial;
 				
 				characterID = d.NPC;
 				
@@ -608,6 +610,7 @@ public class GuiGameControl : MonoBehaviour
 	
 	int _indexCharacter;
 	string characterID;
+	Material characterMaterial;
 	
 	public IEnumerator ClickButton(GameObject button)
 	{
