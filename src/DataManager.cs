@@ -168,8 +168,10 @@ public class DataManager : MonoBehaviour {
 	//Reset game profiles
     public static void ResetProfile() {
         System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(dataPath);
-        foreach (System.IO.FileInfo file in di.GetFiles()) {
-            file.Delete();
+        if (di.Exists) {
+            foreach (System.IO.FileInfo file in di.GetFiles()) {
+                file.Delete();
+            }
         }
 
         LoadProfile();

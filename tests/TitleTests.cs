@@ -224,7 +224,9 @@ public class TitleTests
 	{
 		using (Run run = new Run())
 		{
-			run.Do("load Title", "wait 1", "send DataManager LoadProfileHandler \"null\"");
+			run.Do("load Title", "send DataManager ResetProfile");
+			Assert.Equal("EN", DataManager.player.profile[0].Language);
+			run.Do("wait 1", "send DataManager LoadProfileHandler \"null\"");
 			Assert.True(run.Printed("ExternalCall: executeSQL(INSERT INTO xml (fbid) VALUES('')"));
 			string profile = run.File("Data/playerprofile.xml").Replace("Language=\"EN\"", "Language=\"TH\"").Replace("\"", "\\\"").Replace("\r", "").Replace("\n", "");
 			run.Do("send DataManager LoadProfileHandler \"{\"DataReturn\":[{\"0\":\"" + profile + "\"}]}\"");
