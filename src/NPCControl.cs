@@ -356,6 +356,8 @@ public class NPCControl : MonoBehaviour {
 							StartCoroutine(LeaveBuyingQueue());
 						}
 
+						npcState = StateBehaviour.WalkOut;
+
 						// Reset Direction
 						yield return null;
 						character.localEulerAngles = new Vector3(character.localEulerAngles.x, originEuler, character.localEulerAngles.z);
@@ -364,8 +366,6 @@ public class NPCControl : MonoBehaviour {
 						} else {
 							neck.localEulerAngles = new Vector3(0, neck.localEulerAngles.y, neck.localEulerAngles.z);
 						}
-
-						npcState = StateBehaviour.WalkOut;
 						
 						// SFX DontBuy
 						SoundManager.PlaySound(source, dontBuySound, false);
@@ -1209,7 +1209,10 @@ public class NPCControl : MonoBehaviour {
 						
 							// Remove
 							gameManager.disturbNPCInScene -= 1;
+							isStartDisturbing = false;
 							playingPoint.GetComponent<Collider>().enabled = false;
+							playingPoint.GetComponent<NpcStandPoint>().RemoveNPC();
+							gameManager.runPlayingPoint.Add(playingPoint);
 							
 							emo.HideDisturbEmotion();
 						} else {
@@ -1242,6 +1245,8 @@ public class NPCControl : MonoBehaviour {
 					isStartDisturbing = false;
 
 					playingPoint.GetComponent<Collider>().enabled = false;
+					playingPoint.GetComponent<NpcStandPoint>().RemoveNPC();
+					gameManager.runPlayingPoint.Add(playingPoint);
 					
 					npcState = StateBehaviour.WalkOut;
 
@@ -1531,6 +1536,7 @@ public class NPCControl : MonoBehaviour {
 					}
 				} else {
 					npcState = StateBehaviour.WalkOut;
+					gameManager.xmasPoints.Add(xmasPoint);
 					
 					if(npcName.IndexOf("money") != -1) {
 						gameManager.xmasMoneyBonus = false;

@@ -17,6 +17,7 @@ public class NPCEmotion : MonoBehaviour {
 	private float ratio;
 	private GuiGameControl guiGameControl;
 	private bool dontChangeEmo;
+	private int shown;
 	// Use this for initialization
 	void Start () {
 		emo = gameObject.GetComponent<GUITexture>();
@@ -38,11 +39,12 @@ public class NPCEmotion : MonoBehaviour {
 	public IEnumerator ShowEmoticon(int index) {
 		if(dontChangeEmo==false) {
 			emo.texture = tex[index];
+			int showing = ++shown;
 			if(hideEmo) {
 				hideEmo = false;
 			}
 			yield return new WaitForSeconds(3f);
-			if(hideEmo==false) {
+			if(hideEmo==false && showing==shown) {
 				hideEmo = true;
 			}
 			if(index>0) {
@@ -64,17 +66,19 @@ public class NPCEmotion : MonoBehaviour {
 			emo.texture = sorryEmo;
 			break;
 		}
+		int showing = ++shown;
 		if(hideEmo) {
 			hideEmo = false;
 		}
 		yield return new WaitForSeconds(3f);
-		if(hideEmo==false) {
+		if(hideEmo==false && showing==shown) {
 			hideEmo = true;
 		}
 	}
 
 	public void ShowDisturbEmotion() {
 		emo.texture = disturbEmo;
+		shown++;
 		if(hideEmo) {
 			hideEmo = false;
 		}

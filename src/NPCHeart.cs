@@ -32,6 +32,7 @@ public class NPCHeart : MonoBehaviour {
 
 	public void StopWarnHeart() {
 		pingpong = false;
+		pAdd = 0;
 		Rect t = heart.pixelInset;
 		t.width = originSize.x;
 		t.height = originSize.y;

@@ -89,6 +89,16 @@ public class GameTests
 	{
 		using (Run run = Day(1))
 		{
+			run.Do("until GuiGameControl.dialogPanel.active == True 10", "wait 0.1");
+			Material picture = Gui.characterImg.material;
+			run.Do("wait 0.1");
+			Assert.Same(picture, Gui.characterImg.material);
+			Play(run, () => Manager.queueAsking.Count > 0, 30);
+			run.Do("tap AskInfo");
+			NPCControl boy = Npc("tutorial1");
+			Play(run, () => boy.isClearing, 30);
+			run.Do("tap Counter", "wait 0.1");
+			Assert.False(boy.isClearing);
 			ServeTheTutorialBoy(run);
 			Assert.Equal(Enumerable.Range(1, 7).Select(i => "tutorial1-" + i + "-"), dialogs);
 			Assert.Equal(5, Manager.totalHappy);
@@ -132,6 +142,11 @@ public class GameTests
 			int before = Manager.totalHappy;
 			run.Do("tap " + spot);
 			Play(run, () => Manager.totalHappy >= before + happy, 20);
+			if (level == 6)
+			{
+				Play(run, () => npc == null, 30);
+				Assert.Equal(2, Manager.runPlayingPoint.Count);
+			}
 			run.NoErrors();
 		}
 	}
@@ -247,11 +262,11 @@ public class GameTests
 			ServeTheTutorialBoy(run);
 			Play(run, () => Manager.isTimeUp, 200);
 			GameManager day = Manager;
-			Assert.True(day.totalHappy >= 10 && day.totalHappy < 20);
+			Assert.True(day.totalHappy >= 20 && day.totalHappy < 30);
 			Assert.Equal(day.totalHappy * (day.totalMoney / 10) / 5, day.totalScore);
-			Assert.Contains("<Level id=\"1\" Score=\"" + day.totalScore + "\" Star=\"1\" Unlock=\"true\" />", run.File("Data/LevelProfile.xml"));
+			Assert.Contains("<Level id=\"1\" Score=\"" + day.totalScore + "\" Star=\"2\" Unlock=\"true\" />", run.File("Data/LevelProfile.xml"));
 			Assert.Contains("<Level id=\"2\" Score=\"0\" Star=\"0\" Unlock=\"true\" />", run.File("Data/LevelProfile.xml"));
-			Assert.Equal((int)(day.totalMoney * (day.totalMoney >= 2000 ? 0.1f : 0.05f)), day.addMoney);
+			Assert.Equal((int)(day.totalMoney * (day.totalMoney >= 2000 ? 0.15f : 0.1f)), day.addMoney);
 			Assert.Contains("<Money>" + (1000 + day.addMoney) + "</Money>", run.File("Data/ShopProfile.xml"));
 			Assert.Contains("<Happy>" + day.totalHappy + "</Happy>", run.File("Data/ShopProfile.xml"));
 			Assert.Contains("firstday", run.File("Data/AchievementProfile.xml"));
@@ -322,8 +337,10 @@ public class GameTests
 			StandPointControl counter = GameObject.Find("Counter").GetComponent<StandPointControl>();
 			Assert.True(counter.hasAvailableStandPoint());
 			Assert.Equal("NPCStandPoint1", counter.getAvailableStandPoint().getStandPoint().name);
-			Assert.False(counter.hasAvailableStandPoint());
+			Assert.True(counter.hasAvailableStandPoint());
 			Assert.Equal("NPCStandPoint2", counter.getAvailableStandPoint().getStandPoint().name);
+			for (int i = 3; i <= 5; i++) counter.getAvailableStandPoint();
+			Assert.False(counter.hasAvailableStandPoint());
 			Assert.Null(GameObject.Find("DeliveryPoint").GetComponent<StandPointControl>().getAvailableStandPoint());
 			run.NoErrors();
 		}
