@@ -99,8 +99,8 @@ public class LeaderboardManager : MonoBehaviour
 	/// </summary>
 	private int diamondSelected = -1;
 	/// <summary>
-	/// Points at the shared friend or world list being shown; it is swapped before each fetch so
-	/// CallbackGetScore and the picture loop read the matching list.
+	/// Points at the shared friend or world list being shown; it is swapped before each fetch, after
+	/// stopping the picture loop, so CallbackGetScore and the picture loop read the matching list.
 	/// </summary>
 	private List<UserData> currentTopList;
 	private bool loading;
@@ -156,7 +156,7 @@ public class LeaderboardManager : MonoBehaviour
 		if (loadImgs)
 		{
 			loadImgs = false;
-			StartCoroutine(GetProfileImage());
+			StartCoroutine("GetProfileImage");
         }
         if (panelLeaderboard.active)
         {
@@ -276,6 +276,7 @@ public class LeaderboardManager : MonoBehaviour
 				isGlobal = true;
 				SetPanel(true,true,false);
 				page = 0;
+				StopCoroutine("GetProfileImage");
 				currentTopList = SocialHelper.topWorld;
 				SocialHelper.GetTopWorld(CallbackGetScore,50);
 			}
@@ -295,6 +296,7 @@ public class LeaderboardManager : MonoBehaviour
 				isGlobal = false;
 				SetPanel(true,true,false);
 				page = 0;
+				StopCoroutine("GetProfileImage");
 				currentTopList = SocialHelper.topFriend;
 				SocialHelper.GetTopFriend(CallbackGetScore,50);
 			}
@@ -657,6 +659,7 @@ public class LeaderboardManager : MonoBehaviour
 	/// </summary>
 	public void OnGetMeAndFriends()
 	{
+		StopCoroutine("GetProfileImage");
         currentTopList = SocialHelper.topFriend;
 		SocialHelper.GetTopFriend(CallbackGetScore,50);
 	}

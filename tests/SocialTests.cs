@@ -60,6 +60,8 @@ public class SocialTests
 			Assert.Equal("False", run.Show("LeaderboardManager.giftButton[1].active"));
 			run.Do("send LeaderboardManager RequestTopFriends");
 			Assert.Equal("Friend23 L", run.Show("LeaderboardManager.txtName[0].text"));
+			// Back to the shorter friends list while the world list's pictures still load.
+			run.Do("send LeaderboardManager RequestTopPlayer", "send LeaderboardManager RequestTopFriends", "wait 1");
 			// P4: the connection achievement is recorded and posted once.
 			Assert.Contains("bookstoredash.connected\" progress=\"100\"", run.File("Data/AchievementProfile.xml"));
 			run.Do("load Leaderboard", "wait 2");
