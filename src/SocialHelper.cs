@@ -15,7 +15,7 @@ using Social = PlayBento.Social;
 /// <summary>
 /// Plain record for one leaderboard entry; the score is kept as text.
 /// </summary>
-public class UserData : MonoBehaviour
+public class UserData
 {
 	public string id;
 	public string firstName;
@@ -26,7 +26,7 @@ public class UserData : MonoBehaviour
 /// <summary>
 /// Plain record for one received gift request.
 /// </summary>
-public class RequestData : MonoBehaviour
+public class RequestData
 {
 	public string id;
 	public string sender;
