@@ -105,6 +105,10 @@ public class LeaderboardManager : MonoBehaviour
 	private List<UserData> currentTopList;
 	private bool loading;
 	/// <summary>
+	/// Counts the tab switches' fetches; a login timeout acts only if none started since it did.
+	/// </summary>
+	private int tabFetches;
+	/// <summary>
 	/// True on the world tab, where gift buttons are hidden and the diamonds don't wobble.
 	/// </summary>
 	private bool isGlobal;	
@@ -276,6 +280,7 @@ public class LeaderboardManager : MonoBehaviour
 				isGlobal = true;
 				SetPanel(true,true,false);
 				page = 0;
+				tabFetches++;
 				StopCoroutine("GetProfileImage");
 				currentTopList = SocialHelper.topWorld;
 				SocialHelper.GetTopWorld(CallbackGetScore,50);
@@ -296,6 +301,7 @@ public class LeaderboardManager : MonoBehaviour
 				isGlobal = false;
 				SetPanel(true,true,false);
 				page = 0;
+				tabFetches++;
 				StopCoroutine("GetProfileImage");
 				currentTopList = SocialHelper.topFriend;
 				SocialHelper.GetTopFriend(CallbackGetScore,50);
@@ -871,15 +877,16 @@ public class LeaderboardManager : MonoBehaviour
             profilePic[index % MaxIndex].material = tempMat;
 	}
     /// <summary>
-    /// After 30 seconds, if loading is still set, the wait is abandoned. The loading panels hide
-    /// and the timeout panel shows, and the tutorial flag is cleared. The saved connection flag is
-    /// deleted and the player logged out, so ResumeNetwork no longer reconnects automatically. If
-    /// the request has finished, nothing happens.
+    /// After 30 seconds, if loading is still set and no tab switch started a fetch meanwhile, the
+    /// wait is abandoned. The loading panels hide and the timeout panel shows, and the tutorial flag
+    /// is cleared. The saved connection flag is deleted and the player logged out, so ResumeNetwork
+    /// no longer reconnects automatically. If the request has finished, nothing happens.
     /// </summary>
     public IEnumerator TimeOutLogIn()
     {
+        int fetches = tabFetches;
         yield return new WaitForSeconds(30.0f);
-        if (loading)
+        if (loading && fetches == tabFetches)
         {
             panelLoading[0].SetActiveRecursively(false);
             panelLoading[1].SetActiveRecursively(false);
