@@ -932,8 +932,8 @@ public class LeaderboardManager : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Acts only when the saved connection flag exists. Online, it refetches the friends tab and
-	/// starts a timeout. Offline, it hides every panel and shows the not-connected label.
+	/// Acts only when the saved connection flag exists. Online, it refetches the friends tab from its
+	/// first page and starts a timeout. Offline, it hides every panel and shows the not-connected label.
 	/// </summary>
 	public void ResumeNetwork()
     {
@@ -948,6 +948,7 @@ public class LeaderboardManager : MonoBehaviour
 				canBack = false;		
 				SetPanel(false,true,true);
 				isGlobal = false;
+				page = 0;
 				SocialManager.GetMeAndFriends(OnGetMeAndFriends);
                 Debug.Log("Re GetMeAndFriend");    
                 StartCoroutine(TimeOutLogIn());
