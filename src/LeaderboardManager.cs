@@ -90,8 +90,8 @@ public class LeaderboardManager : MonoBehaviour
 	/// </summary>
 	private bool loadImgs;
 	/// <summary>
-	/// Absolute rank of the latest gift target; the reply and the delay timer find their row
-	/// through it modulo MaxIndex, so a second gift sent before the first reply overwrites it.
+	/// Absolute rank of the latest gift target; the reply finds its row through it modulo MaxIndex.
+	/// ActiveSendGift sets it back to each gift's own rank before that gift's reply.
 	/// </summary>
 	private int lastGiftIndex;
 	/// <summary>
@@ -600,7 +600,11 @@ public class LeaderboardManager : MonoBehaviour
 	}
 	public void ActiveSendGift(string friend)
 	{
-        SocialHelper.SendGift(SendGiftCallback, friend);
+        int index = lastGiftIndex;
+        SocialHelper.SendGift((succeeded, delay) => {
+            lastGiftIndex = index;
+            SendGiftCallback(succeeded, delay);
+        }, friend);
 	}
 	/// <summary>
 	/// On success the row shows "sent", 50 is added to the shop money and the dialog opens. On
@@ -623,19 +627,19 @@ public class LeaderboardManager : MonoBehaviour
 			int m = delay / 60;
 			int s = delay % 60;
 			temp.text = m.ToString("D2") + ":" + s.ToString("D2"); 
-			StartCoroutine(WaitAndHideDelay());
+			StartCoroutine(WaitAndHideDelay(lastGiftIndex % MaxIndex));
 		}
 		diamondSelected = -1;
 		diamondArrow[lastGiftIndex % MaxIndex].active = false;
 	}
 	/// <summary>
-	/// Reads lastGiftIndex after the wait, so if another gift started meanwhile, that newer row's
-	/// timer is the one hidden.
+	/// Hides the timer of the row given when the wait started, even if another gift started
+	/// meanwhile.
 	/// </summary>
-	public IEnumerator WaitAndHideDelay()
+	public IEnumerator WaitAndHideDelay(int row)
 	{
 		yield return new WaitForSeconds(2);
-		txtTime[lastGiftIndex % MaxIndex].active = false;
+		txtTime[row].active = false;
 	}
 	/// <summary>
 	/// On success loading stays true through the friend and score fetches until CallbackGetScore
