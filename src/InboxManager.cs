@@ -274,7 +274,8 @@ public class InboxManager : MonoBehaviour
 					WWW _www = new WWW (_url);
 					yield return _www;	
 				
-					profileImgs [i] = _www.texture;
+					if (_www.error == null)
+						profileImgs [i] = _www.texture;
 				}				
 			}
 			

@@ -749,7 +749,8 @@ public class LeaderboardManager : MonoBehaviour
 						string _url =  "https://graph.facebook.com/"+ currentTopList[i].id +"/picture?type=square" ;
 						WWW _www = new WWW(_url);
 						yield return _www;
-						profileImgs[i] = (Texture)_www.texture;
+						if(_www.error == null)
+							profileImgs[i] = (Texture)_www.texture;
 					}
 					
 
