@@ -217,6 +217,8 @@ public class InboxManager : MonoBehaviour
 				page = maxPage - 1;
 			hideInboxProfile ();
 			showInboxProfile (page);					
+			StopCoroutine ("GetProfileImage");
+			loadImgs = true;
 		}
 	}
 	
@@ -230,7 +232,7 @@ public class InboxManager : MonoBehaviour
 	{
 		if (loadImgs) {
 			loadImgs = false;
-			StartCoroutine (GetProfileImage ());	
+			StartCoroutine ("GetProfileImage");	
 		}
 		
 
