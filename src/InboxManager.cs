@@ -323,7 +323,7 @@ public class InboxManager : MonoBehaviour
 							name1 += "..";
 						}
 
-						if (lenFullName >= 17) {
+						if (lenFullName >= 17 && lenFullName - (k + 1) >= 7) {
 							name2 = name.Substring (k + 1, 7);
 							name2 += "..";
 						} else {
