@@ -6,9 +6,11 @@ public class TidaTutorial : MonoBehaviour {
 	public GameObject costumeTarget;
 
 	public bool isPlayAnimation=true;
+	private bool isCostumeCreated;
 	// Use this for initialization
 	void OnEnable(){
-		if(costume!=null){
+		if(costume!=null && !isCostumeCreated){
+			isCostumeCreated=true;
 			foreach(GameObject pet in costume){
 				
 				GameObject petPrefab=(GameObject)Instantiate(pet);

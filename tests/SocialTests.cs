@@ -128,6 +128,7 @@ public class SocialTests
 		{
 			run.Do("send TutorialManager OnClickNext ButtonNextSocial1", "send TutorialManager OnClickNext ButtonNextSocial1", "send TutorialManager OnClickNext FrameSocial2", "wait 0.1");
 			Assert.Equal("True", run.Show("TutorialManager.panelSocial[0].active"));
+			Assert.Single(run.Find<TutorialManager>().panelSocial[0].transform.FindChild("Tida").Cast<Transform>(), t => t.name == "Costume(Clone)");
 			run.Do("send TutorialManager OnClose ButtonCloseSocial", "send TutorialManager ClickConfirm ButtonYes", "key Escape", "wait 2.2");
 			Assert.Equal("NewMenu", Application.loadedLevelName);
 			run.Do("load Leaderboard", "wait 2");
