@@ -430,6 +430,7 @@ public class TitleManager : MonoBehaviour {
 			// Replays story 1 through the Special flag without touching the story's passed state.
 			if(button == buttonStory)
 			{
+				loading = true;
 				PlayerPrefs.SetInt("Special", 1);
 				PlayerPrefs.SetInt("StoryID", 1);
 				StartCoroutine(LoadScene("Story"));
