@@ -535,6 +535,7 @@ public class TutorialManager : MonoBehaviour
 						panelShop[5].SetActiveRecursively(false);
 						panelShop[6].SetActiveRecursively(false);
 						panelShop[7].SetActiveRecursively(false);
+						panelShop[8].SetActiveRecursively(false);
 						filer.SetActiveRecursively(false);
 						DataManager.player.profile[0].TutorialShop = 1;
 						break;
@@ -544,6 +545,8 @@ public class TutorialManager : MonoBehaviour
 						panelSocial[1].SetActiveRecursively(false);
 						panelSocial[2].SetActiveRecursively(false);
 						panelSocial[3].SetActiveRecursively(false);
+						panelSocial[4].SetActiveRecursively(false);
+						panelSocial[5].SetActiveRecursively(false);
 						filer.SetActiveRecursively(false);
 						if(isLoginSucceed)
 						{
