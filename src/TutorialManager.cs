@@ -226,7 +226,7 @@ public class TutorialManager : MonoBehaviour
 					if(dialogCount > countingDialog)
 					{
 						SetDialogText("TutorialShop2", false, labelShop[1]);
-						TidaPlayAnimation(panelShop[0]);
+						TidaPlayAnimation(panelShop[1]);
 					}
 					else
 					{
@@ -240,7 +240,7 @@ public class TutorialManager : MonoBehaviour
 					if(dialogCount > countingDialog)
 					{
 						SetDialogText("TutorialShop2", false, labelShop[1]);
-						TidaPlayAnimation(panelShop[0]);
+						TidaPlayAnimation(panelShop[1]);
 					}
 					else
 					{
@@ -255,7 +255,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop3", false, labelShop[2]);
-					TidaPlayAnimation(panelShop[1]);
+					TidaPlayAnimation(panelShop[2]);
 				}
 				else
 				{
@@ -269,7 +269,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop4", false, labelShop[3]);
-					TidaPlayAnimation(panelShop[2]);
+					TidaPlayAnimation(panelShop[3]);
 				}
 				else
 				{
@@ -283,7 +283,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop5", false, labelShop[4]);
-					TidaPlayAnimation(panelShop[3]);
+					TidaPlayAnimation(panelShop[4]);
 				}
 				else
 				{
@@ -297,7 +297,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop6", false, labelShop[5]);
-					TidaPlayAnimation(panelShop[4]);
+					TidaPlayAnimation(panelShop[5]);
 				}
 				else
 				{
@@ -312,7 +312,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop7", false, labelShop[6]);
-					TidaPlayAnimation(panelShop[5]);
+					TidaPlayAnimation(panelShop[6]);
 				}
 				else
 				{
@@ -327,7 +327,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop8", false, labelShop[7]);
-					TidaPlayAnimation(panelShop[6]);
+					TidaPlayAnimation(panelShop[7]);
 				}
 				else
 				{
@@ -340,7 +340,7 @@ public class TutorialManager : MonoBehaviour
 				if(dialogCount > countingDialog)
 				{
 					SetDialogText("TutorialShop9", false, labelShop[8]);
-					TidaPlayAnimation(panelShop[7]);
+					TidaPlayAnimation(panelShop[8]);
 				}
 				else
 				{
