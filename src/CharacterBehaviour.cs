@@ -129,11 +129,11 @@ public class CharacterBehaviour : MonoBehaviour
 	/// <summary>
 	/// This function calculate path and return it
 	/// </summary>
-	public NavMeshPath CalculatePath(Vector3 SourcePosition, Vector3 TargetObject)
+	public NavMeshPath CalculatePath(Vector3 SourcePosition, Vector3 TargetPosition)
 	{
 		NavMeshPath getPath = new NavMeshPath();
 		NavMesh.CalculatePath(	SourcePosition, 
-		                      	TargetObject, 
+		                      	TargetPosition, 
 		                      	NavMesh.AllAreas, 
 		                      	getPath);
 		return getPath;

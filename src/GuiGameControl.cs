@@ -160,8 +160,8 @@ public class GuiGameControl : MonoBehaviour
 				if(dialogID == "theif_event")
 				{
 					string text = TextManager.GetText(dialogID + "" + (countingDialog +1));
-					int addc = (int)((float)gameManager.moneyTarget * 0.2f);
-					text = text.Replace("[money]", addc.ToString());
+					int stolenMoney = (int)((float)gameManager.moneyTarget * 0.2f);
+					text = text.Replace("[money]", stolenMoney.ToString());
 					dialogLabel.text = text;
 				}
 				else
@@ -483,15 +483,15 @@ public class GuiGameControl : MonoBehaviour
 	
 	public int GetLevel ()
 	{
-		int getCurrentLevel = PlayerPrefs.GetInt("SelectedLevel") - 1;
-		int result = (getCurrentLevel / 5) + 1;
+		int levelIndex = PlayerPrefs.GetInt("SelectedLevel") - 1;
+		int result = (levelIndex / 5) + 1;
 		return result;
 	}
 	
 	public int GetSubLevel ()
 	{
-		int getCurrentLevel = PlayerPrefs.GetInt("SelectedLevel") - 1;
-		int result = (getCurrentLevel % 5) + 1;
+		int levelIndex = PlayerPrefs.GetInt("SelectedLevel") - 1;
+		int result = (levelIndex % 5) + 1;
 		return result;
 	}
 	

@@ -298,8 +298,8 @@ public class InboxManager : MonoBehaviour
 				end = size;
 
 			if (end % MaxIndex != 0 || end == 0) {
-				int sisa = end % MaxIndex;
-				for (int i = sisa; i < MaxIndex; i++) {
+				int boardLeft = end % MaxIndex;
+				for (int i = boardLeft; i < MaxIndex; i++) {
 					board [i].SetActiveRecursively (false);
 				}
 			}
@@ -364,9 +364,9 @@ public class InboxManager : MonoBehaviour
 	
 	public void SetProfileImg (int index)
 	{
-		Material profileMat = new Material(Shader.Find("Unlit/Transparent Colored (AlphaClip)"));
-		profileMat.mainTexture = profileImgs [index];
-		profilePic [index % MaxIndex].material = (profileMat);
+		Material material = new Material(Shader.Find("Unlit/Transparent Colored (AlphaClip)"));
+		material.mainTexture = profileImgs [index];
+		profilePic [index % MaxIndex].material = (material);
 	}
 	
 	public IEnumerator MoveCurtain (int slideIn)

@@ -741,10 +741,9 @@ public class LeaderboardManager : MonoBehaviour
 					
 					IDictionary data = result["data"] as IDictionary;
 					
-					// Holds the parsed is_silhouette value; when it is true the default image
-					// stays.
-					bool isMe = bool.Parse(data["is_silhouette"].ToString());
-					if(!isMe)
+					// A silhouette keeps the default image.
+					bool isSilhouette = bool.Parse(data["is_silhouette"].ToString());
+					if(!isSilhouette)
 					{
 						string _url =  "https://graph.facebook.com/"+ currentTopList[i].id +"/picture?type=square" ;
 						WWW _www = new WWW(_url);

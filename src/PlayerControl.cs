@@ -75,28 +75,28 @@ public class PlayerControl : CharacterBehaviour {
 		}
 		for(int i=0; i<shopProfile.equipments.Count; i++) {
 			if(shopProfile.equipments[i].Type=="Head" && shopProfile.equipments[i].Status==1) {
-				string xxx = shopProfile.equipments[i].id;
-				xxx = xxx.Replace("Hat", string.Empty);
-				int index = int.Parse(xxx);
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Hat", string.Empty);
+				int index = int.Parse(id);
 				equipment[0] = (GameObject)Instantiate(headItems[index-1]);
 			}
 			if(shopProfile.equipments[i].Type=="Body" && shopProfile.equipments[i].Status==1) {
-				string xxx = shopProfile.equipments[i].id;
-				xxx = xxx.Replace("Body", string.Empty);
-				int index = int.Parse(xxx);
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Body", string.Empty);
+				int index = int.Parse(id);
 				equipment[1] = (GameObject)Instantiate(bodyItems[index-1]);
 				tidaMat.mainTexture = tidaTex[0];
 			}
 			if(shopProfile.equipments[i].Type=="Shoes" && shopProfile.equipments[i].Status==1) {
-				string xxx = shopProfile.equipments[i].id;
-				xxx = xxx.Replace("Shoes", string.Empty);
-				int index = int.Parse(xxx);
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Shoes", string.Empty);
+				int index = int.Parse(id);
 				equipment[2] = (GameObject)Instantiate(shoesItems[index-1]);
 			}
 			if(shopProfile.equipments[i].Type=="Acc" && shopProfile.equipments[i].Status==1) {
-				string xxx = shopProfile.equipments[i].id;
-				xxx = xxx.Replace("Acc", string.Empty);
-				int index = int.Parse(xxx);
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Acc", string.Empty);
+				int index = int.Parse(id);
 				equipment[3] = (GameObject)Instantiate(accItems[index-1]);
 			}
 		}
@@ -194,30 +194,30 @@ public class PlayerControl : CharacterBehaviour {
 				activeTouchScreen.SetActive(new Vector3(hit.transform.position.x,0f,hit.transform.position.z));
 				PlayAnimation("walking", "RunEdit");
 				clearState = "none";
-				StandPointControl getComponentStandPoint = hit.collider.GetComponent<StandPointControl>();
-				PlayerGetDestination(getComponentStandPoint.standPlayerPoint);
+				StandPointControl standPointControl = hit.collider.GetComponent<StandPointControl>();
+				PlayerGetDestination(standPointControl.standPlayerPoint);
 				yield return StartCoroutine(StopCharacterMoveTo());
-				yield return StartCoroutine(CharacterMoveTo(getComponentStandPoint.standPlayerPoint, gameObject, Vector3.zero, true));
+				yield return StartCoroutine(CharacterMoveTo(standPointControl.standPlayerPoint, gameObject, Vector3.zero, true));
 				StartCoroutine("ClearBuyBook");
 			}
 			if (hit.collider.tag == "AskInfo" && isClearing==false) {
 				activeTouchScreen.SetActive(new Vector3(hit.transform.position.x,0f,hit.transform.position.z));
 				PlayAnimation("walking", "RunEdit");
 				clearState = "none";
-				StandPointControl getComponentStandPoint = hit.collider.GetComponent<StandPointControl>();
-				PlayerGetDestination(getComponentStandPoint.standPlayerPoint);
+				StandPointControl standPointControl = hit.collider.GetComponent<StandPointControl>();
+				PlayerGetDestination(standPointControl.standPlayerPoint);
 				yield return StartCoroutine(StopCharacterMoveTo());
-				yield return StartCoroutine(CharacterMoveTo(getComponentStandPoint.standPlayerPoint, gameObject, Vector3.zero, true));
+				yield return StartCoroutine(CharacterMoveTo(standPointControl.standPlayerPoint, gameObject, Vector3.zero, true));
 				StartCoroutine("ClearAskInfo");
 			}
 			if (hit.collider.tag == "DeliveryPoint" && isClearing==false) {
 				activeTouchScreen.SetActive(new Vector3(hit.transform.position.x,0f,hit.transform.position.z));
 				PlayAnimation("walking", "RunEdit");
 				clearState = "none";
-				StandPointControl getComponentStandPoint = hit.collider.GetComponent<StandPointControl>();
-				PlayerGetDestination(getComponentStandPoint.standPlayerPoint);
+				StandPointControl standPointControl = hit.collider.GetComponent<StandPointControl>();
+				PlayerGetDestination(standPointControl.standPlayerPoint);
 				yield return StartCoroutine(StopCharacterMoveTo());
-				yield return StartCoroutine(CharacterMoveTo(getComponentStandPoint.standPlayerPoint, gameObject, Vector3.zero, true));
+				yield return StartCoroutine(CharacterMoveTo(standPointControl.standPlayerPoint, gameObject, Vector3.zero, true));
 				if(gameManager.queueDeliver.Count>0) {
 					npc = gameManager.queueDeliver[0];
 					npcCon = npc.GetComponent<NPCControl>();

@@ -278,13 +278,13 @@ public class ShopManager : MonoBehaviour {
 					
 					if(fingerRelative.magnitude < 10)
 					{
-						Vector3 curPosRight = panelLevel.localPosition;
-						curPosRight.y = 0;
-						panelLevel.localPosition = curPosRight;
+						Vector3 localPos = panelLevel.localPosition;
+						localPos.y = 0;
+						panelLevel.localPosition = localPos;
 						
-						curPosRight = tida.transform.localPosition;
-						curPosRight.y = 10000;
-						tida.transform.localPosition = curPosRight;
+						localPos = tida.transform.localPosition;
+						localPos.y = 10000;
+						tida.transform.localPosition = localPos;
 					
 						canBack = false;
 					}
@@ -312,13 +312,13 @@ public class ShopManager : MonoBehaviour {
 				
 				if(fingerRelative.magnitude < 20 && clickTime < 0.2)
 				{
-					Vector3 curPosRight = panelLevel.localPosition;
-					curPosRight.y = 0;
-					panelLevel.localPosition = curPosRight;
+					Vector3 localPos = panelLevel.localPosition;
+					localPos.y = 0;
+					panelLevel.localPosition = localPos;
 					
-					curPosRight = tida.transform.localPosition;
-					curPosRight.y = 10000;
-					tida.transform.localPosition = curPosRight;
+					localPos = tida.transform.localPosition;
+					localPos.y = 10000;
+					tida.transform.localPosition = localPos;
 				
 					canBack = false;
 				}
@@ -949,33 +949,33 @@ public class ShopManager : MonoBehaviour {
 			if(shopProfile.equipments[i].HasItem == 1)
 			{
 				int number = 0;
-				string type = shopProfile.equipments[i].id;
+				string id = shopProfile.equipments[i].id;
 				
 				if(shopProfile.equipments[i].Type == "Head")
 				{
-					type = type.Replace("Hat","");
-					number = int.Parse(type) - 1;
+					id = id.Replace("Hat","");
+					number = int.Parse(id) - 1;
 					itemHead[number].transform.FindChild("BuyTag").gameObject.active = true;
 				}
 				
 				if(shopProfile.equipments[i].Type == "Body")
 				{
-					type = type.Replace("Body","");
-					number = int.Parse(type) - 1;
+					id = id.Replace("Body","");
+					number = int.Parse(id) - 1;
 					itemBody[number].transform.FindChild("BuyTag").gameObject.active = true;
 				}
 				
 				if(shopProfile.equipments[i].Type == "Shoes")
 				{
-					type = type.Replace("Shoes","");
-					number = int.Parse(type) - 1;
+					id = id.Replace("Shoes","");
+					number = int.Parse(id) - 1;
 					itemShoes[number].transform.FindChild("BuyTag").gameObject.active = true;
 				}
 				
 				if(shopProfile.equipments[i].Type == "Acc")
 				{
-					type = type.Replace("Acc","");
-					number = int.Parse(type) - 1;
+					id = id.Replace("Acc","");
+					number = int.Parse(id) - 1;
 					itemAcc[number].transform.FindChild("BuyTag").gameObject.active = true;
 				}
 			}
@@ -1226,38 +1226,38 @@ public class ShopManager : MonoBehaviour {
 			// Head
 			if(shopProfile.equipments[i].Type == "Head" && shopProfile.equipments[i].Status == 1)
 			{
-				string _type = shopProfile.equipments[i].id;
-				_type = _type.Replace("Hat","");
-				int _number = int.Parse(_type);
-				_equip[0] = Instantiate(heads[_number - 1]) as GameObject;
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Hat","");
+				int number = int.Parse(id);
+				_equip[0] = Instantiate(heads[number - 1]) as GameObject;
 			}
 			
 			// Body
 			if(shopProfile.equipments[i].Type == "Body" && shopProfile.equipments[i].Status == 1)
 			{
-				string _type = shopProfile.equipments[i].id;
-				_type = _type.Replace("Body","");
-				int _number = int.Parse(_type);
-				_equip[1] = Instantiate(bodies[_number - 1]) as GameObject;
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Body","");
+				int number = int.Parse(id);
+				_equip[1] = Instantiate(bodies[number - 1]) as GameObject;
 				tidaMat.mainTexture = tidaTex[0];
 			}
 			
 			// Shoes
 			if(shopProfile.equipments[i].Type == "Shoes" && shopProfile.equipments[i].Status == 1)
 			{
-				string _type = shopProfile.equipments[i].id;
-				_type = _type.Replace("Shoes","");
-				int _number = int.Parse(_type);
-				_equip[2] = Instantiate(shoes[_number - 1]) as GameObject;
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Shoes","");
+				int number = int.Parse(id);
+				_equip[2] = Instantiate(shoes[number - 1]) as GameObject;
 			}
 			
 			// Acc
 			if(shopProfile.equipments[i].Type == "Acc" && shopProfile.equipments[i].Status == 1)
 			{
-				string _type = shopProfile.equipments[i].id;
-				_type = _type.Replace("Acc","");
-				int _number = int.Parse(_type);
-				_equip[3] = Instantiate(accs[_number - 1]) as GameObject;
+				string id = shopProfile.equipments[i].id;
+				id = id.Replace("Acc","");
+				int number = int.Parse(id);
+				_equip[3] = Instantiate(accs[number - 1]) as GameObject;
 			}
 		}
 	}

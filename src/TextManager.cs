@@ -47,9 +47,9 @@ public class TextManager : MonoBehaviour
     public static void PrintAllKey()
     {
         Debug.Log("=== Start printing all key in TextManager");
-        foreach (KeyValuePair<string, Text> idCore in allText)
+        foreach (KeyValuePair<string, Text> pair in allText)
         {
-           Debug.Log(idCore.Key);
+           Debug.Log(pair.Key);
         }
         Debug.Log("=== End printing all key in TextManager");
     }

@@ -11,11 +11,11 @@ public class TidaTutorial : MonoBehaviour {
 	void OnEnable(){
 		if(costume!=null && !isCostumeCreated){
 			isCostumeCreated=true;
-			foreach(GameObject pet in costume){
+			foreach(GameObject prefab in costume){
 				
-				GameObject petPrefab=(GameObject)Instantiate(pet);
-				petPrefab.GetComponentInChildren<PlayerEquipment>().SetTarget(costumeTarget);
-				petPrefab.transform.parent=this.transform;
+				GameObject costumeObject=(GameObject)Instantiate(prefab);
+				costumeObject.GetComponentInChildren<PlayerEquipment>().SetTarget(costumeTarget);
+				costumeObject.transform.parent=this.transform;
 			}
 		}
 		if(isPlayAnimation){

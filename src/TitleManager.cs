@@ -169,14 +169,14 @@ public class TitleManager : MonoBehaviour {
 		// stopped.
 		if(!logo[0].GetComponent<Animation>().isPlaying && !logo[1].GetComponent<Animation>().isPlaying)
 		{
-			Vector3 logoPos = logo[2].transform.localScale;
+			Vector3 logoScale = logo[2].transform.localScale;
 			// PingPong over elapsed/10 with length 0.05 moves the scale from 1 to 1.05 and back
 			// once per second; e.g. 0.25 s after the intro ends, 0.025 gives scale 1.025. Only x
 			// and z change, y keeps its value.
 			float v = 1 + Mathf.PingPong((Time.time-originTime)/10,0.05f);
-			logoPos.x = v;
-			logoPos.z = v;
-			logo[2].transform.localScale = logoPos;
+			logoScale.x = v;
+			logoScale.z = v;
+			logo[2].transform.localScale = logoScale;
 		}
 		else
 		{
