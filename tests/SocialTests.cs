@@ -39,7 +39,7 @@ public class SocialTests
 	static int Count(string part) { return EngineHost.Lines.Count(l => l.Contains(part)); }
 
 	[Fact]
-	public void L1_LoginFriendsPagesWorldTabAndReconnect()
+	public void LoginFriendsPagesWorldTabAndReconnect()
 	{
 		using (Run run = Open("Leaderboard", Social(23, 0)))
 		{
@@ -62,7 +62,7 @@ public class SocialTests
 			Assert.Equal("Friend23 L", run.Show("LeaderboardManager.txtName[0].text"));
 			// Back to the shorter friends list while the world list's pictures still load.
 			run.Do("send LeaderboardManager RequestTopPlayer", "send LeaderboardManager RequestTopFriends", "wait 1");
-			// P4: the connection achievement is recorded and posted once.
+			// The connection achievement is recorded and posted once.
 			Assert.Contains("bookstoredash.connected\" progress=\"100\"", run.File("Data/AchievementProfile.xml"));
 			run.Do("load Leaderboard", "wait 2");
 			Assert.Equal("3", run.Show("LeaderboardManager.maxPage"));
@@ -76,7 +76,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void L2_GiftAddsMoneyThenShowsTheWaitAndInvite()
+	public void GiftAddsMoneyThenShowsTheWaitAndInvite()
 	{
 		using (Run run = Open("Leaderboard", Social(23, 0)))
 		{
@@ -102,7 +102,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void L3_ShareByWebLinkThenByFeed()
+	public void ShareByWebLinkThenByFeed()
 	{
 		using (Run run = Open("Leaderboard", Social(3, 0)))
 		{
@@ -122,7 +122,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void L4_FailedLoginCancelTimeoutAndOffline()
+	public void FailedLoginCancelTimeoutAndOffline()
 	{
 		using (Run run = Open("Leaderboard", "{}", "TutorialSocial=\"0\""))
 		{
@@ -157,7 +157,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void L4_InboxSignAndTheWaysOut()
+	public void InboxSignAndTheWaysOut()
 	{
 		using (Run run = Open("Leaderboard", Social(2, 1)))
 		{
@@ -175,7 +175,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void L5_SocialTutorialLogsInAndGivesJewelsOnce()
+	public void SocialTutorialLogsInAndGivesJewelsOnce()
 	{
 		using (Run run = Open("Leaderboard", Social(23, 0), "TutorialSocial=\"0\""))
 		{
@@ -213,7 +213,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void I1_InboxPagesAndAcceptGift()
+	public void InboxPagesAndAcceptGift()
 	{
 		using (Run run = Open("Inbox", Social(12, 12)))
 		{
@@ -242,7 +242,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void I1_InboxEmptyCancelAndTimeout()
+	public void InboxEmptyCancelAndTimeout()
 	{
 		using (Run run = Open("Inbox", Social(0, 0)))
 		{
@@ -264,7 +264,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void P3_SocialManagerCalls()
+	public void SocialManagerCalls()
 	{
 		using (Run run = Open("Leaderboard", Social(2, 0)))
 		{
@@ -287,7 +287,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void P3_LoginPopupShowsTheFriendsList()
+	public void LoginPopupShowsTheFriendsList()
 	{
 		using (Run run = Open("Leaderboard", Social(12, 0)))
 		{
@@ -302,7 +302,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void P5_StatEventIsLogged()
+	public void StatEventIsLogged()
 	{
 		using (Run run = new Run())
 		{
