@@ -375,72 +375,72 @@ public class GameManager : MonoBehaviour
 
 		switch(name){
 			case "boy" :
-				GameObject boy = (GameObject)Instantiate(npcBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "girl" :
-				GameObject girl = (GameObject)Instantiate(npcGirl, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcGirl, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "studentgirl" :
-				GameObject studentGirl = (GameObject)Instantiate(npcSdtGirl, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcSdtGirl, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "studentboy" :
-				GameObject studentBoy = (GameObject)Instantiate(npcSdtBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcSdtBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "businessman" :
-				GameObject bizMan = (GameObject)Instantiate(npcBizMan, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcBizMan, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "housewife" :
-				GameObject houseWife = (GameObject)Instantiate(npcHouseWife, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcHouseWife, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "grandma" :
-				GameObject grandMa = (GameObject)Instantiate(npcGrandMa, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcGrandMa, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "uniboy" :
-				GameObject uniBoy = (GameObject)Instantiate(npcUniBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcUniBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "unigirl" :
-				GameObject uniGirl = (GameObject)Instantiate(npcUniGirl, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
+				Instantiate(npcUniGirl, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "youngmother" :
-				GameObject youngMom = (GameObject)Instantiate(npcYngMom, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
+				Instantiate(npcYngMom, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "young" :
-				GameObject young = (GameObject)Instantiate(npcYoung, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
+				Instantiate(npcYoung, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "sitting" :
-				GameObject sitting = (GameObject)Instantiate(npcSitting, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
+				Instantiate(npcSitting, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "kid" :
-				GameObject kid = (GameObject)Instantiate(npcKid, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
+				Instantiate(npcKid, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
 				countNPCInScene ++;
 				break;
 
 			case "deliverman" :
-				GameObject delivery = (GameObject)Instantiate(npcDelivery, spawnNpcDeliverPoint.position, spawnNpcDeliverPoint.rotation);
+				Instantiate(npcDelivery, spawnNpcDeliverPoint.position, spawnNpcDeliverPoint.rotation);
 				countNPCInScene ++;
 				break;
 			case "santamoney" :
@@ -827,13 +827,11 @@ public class GameManager : MonoBehaviour
 
 	public float GetTime()
 	{
-		float count = wholeGameTime - gameTime;
-		return count;
+		return wholeGameTime - gameTime;
 	}
 
 	public float GetGameTime()
 	{
-		float count = gameTime / wholeGameTime;
-		return count;
+		return gameTime / wholeGameTime;
 	}
 }

@@ -160,7 +160,7 @@ public class GuiGameControl : MonoBehaviour
 				if(dialogID == "theif_event")
 				{
 					string text = TextManager.GetText(dialogID + "" + (countingDialog +1));
-					int stolenMoney = (int)((float)gameManager.moneyTarget * 0.2f);
+					int stolenMoney = (int)(gameManager.moneyTarget * 0.2f);
 					text = text.Replace("[money]", stolenMoney.ToString());
 					dialogLabel.text = text;
 				}
@@ -282,7 +282,7 @@ public class GuiGameControl : MonoBehaviour
 		}
 		else if (gameManager.totalHappy < gameManager.happyTarget)
 		{
-			float happyPercent = (float)gameManager.totalHappy / (float)gameManager.happyTarget;
+			float happyPercent = (float)gameManager.totalHappy / gameManager.happyTarget;
 			happySprite.SetLocalScaleX(happyPercent * 260);
 			happyUI.color = new Color(1f, 0.5f - (happyPercent * 0.5f), 0.5f - (happyPercent * 0.5f));
 			
@@ -321,7 +321,7 @@ public class GuiGameControl : MonoBehaviour
 		}
 		else if (gameManager.totalMoney < gameManager.moneyTarget)
 		{
-			float moneyPercent = (float)gameManager.totalMoney / (float)gameManager.moneyTarget;
+			float moneyPercent = (float)gameManager.totalMoney / gameManager.moneyTarget;
 			moneySprite.SetLocalScaleX(moneyPercent * 260);
 			moneyUI.color = new Color(1f, 0.8f, 0.5f - (moneyPercent * 0.5f));
 		}
@@ -484,15 +484,13 @@ public class GuiGameControl : MonoBehaviour
 	public int GetLevel ()
 	{
 		int levelIndex = PlayerPrefs.GetInt("SelectedLevel") - 1;
-		int result = (levelIndex / 5) + 1;
-		return result;
+		return (levelIndex / 5) + 1;
 	}
 	
 	public int GetSubLevel ()
 	{
 		int levelIndex = PlayerPrefs.GetInt("SelectedLevel") - 1;
-		int result = (levelIndex % 5) + 1;
-		return result;
+		return (levelIndex % 5) + 1;
 	}
 	
 	public void PauseGame ()

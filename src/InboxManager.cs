@@ -77,7 +77,7 @@ public class InboxManager : MonoBehaviour
 			int giftCount = SocialHelper.gift.Count;
 			//inbox_emptyState
 			if (giftCount > 0) {  
-				emptyUI.active = (false);
+				emptyUI.active = false;
 				
 				SetPanel (true, false);		
 
@@ -94,7 +94,7 @@ public class InboxManager : MonoBehaviour
 			
 			} else {
 				SetPanel (false, false);
-				emptyUI.active = (true);
+				emptyUI.active = true;
 			}
 			loading = false;
 		}
@@ -291,7 +291,7 @@ public class InboxManager : MonoBehaviour
 		int end = 0;
 		int size = SocialHelper.gift.Count;
 		if (size > 0) {
-			emptyUI.active = (false);
+			emptyUI.active = false;
 			if ((aPage + 1) * MaxIndex < size)
 				end = (aPage + 1) * MaxIndex;
 			else
@@ -337,12 +337,12 @@ public class InboxManager : MonoBehaviour
 				}
 				txtName [i % MaxIndex].text = name1 + "\n" + name2;
 			}
-			grid.repositionNow = (true);
+			grid.repositionNow = true;
 		} else {
 			for (int i=0; i<MaxIndex; i++) {
 				board[i].SetActiveRecursively (false);
 			}
-			emptyUI.active=(true);
+			emptyUI.active=true;
 		}
 
 	}
@@ -366,7 +366,7 @@ public class InboxManager : MonoBehaviour
 	{
 		Material material = new Material(Shader.Find("Unlit/Transparent Colored (AlphaClip)"));
 		material.mainTexture = profileImgs [index];
-		profilePic [index % MaxIndex].material = (material);
+		profilePic [index % MaxIndex].material = material;
 	}
 	
 	public IEnumerator MoveCurtain (int slideIn)
@@ -403,7 +403,7 @@ public class InboxManager : MonoBehaviour
 		}
 		if(button.name=="ButtonCancelLoad"){
 			SetPanel (false, false);
-			emptyUI.active=(true);
+			emptyUI.active=true;
 			loading=false;
 		}
 	}

@@ -124,7 +124,7 @@ public class LeaderboardManager : MonoBehaviour
     void Start()
 	{
         acheivement = GameObject.Find("AchievementListener").GetComponent<AchievementManager>();
-        shopProfile = DataManager. shopProfile;
+        shopProfile = DataManager.shopProfile;
 
         currentTopList = SocialHelper.topFriend;
         // May already start a fetch and a login timeout before the opening curtain animation
@@ -710,15 +710,7 @@ public class LeaderboardManager : MonoBehaviour
 	/// </summary>
 	public IEnumerator GetProfileImage()
 	{
-		int maxIndex;
-		if(isGlobal)
-		{
-			maxIndex = currentTopList.Count;
-		}
-		else
-		{
-			maxIndex = currentTopList.Count;
-		}
+		int maxIndex = currentTopList.Count;
 		for(int i = 0; i < maxIndex; ++i)
 		{
 			string url = "https://graph.facebook.com/"+ currentTopList[i].id +"/picture?redirect=false";
@@ -749,7 +741,7 @@ public class LeaderboardManager : MonoBehaviour
 						WWW _www = new WWW(_url);
 						yield return _www;
 						if(_www.error == null)
-							profileImgs[i] = (Texture)_www.texture;
+							profileImgs[i] = _www.texture;
 					}
 					
 

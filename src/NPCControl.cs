@@ -1625,8 +1625,6 @@ public class NPCControl : MonoBehaviour {
 	}
 	
 	public void LoadNpcConfig () {
-		DataManager dm = GameObject.Find("DatabaseListener").GetComponent<DataManager>();
-		
 		string name = npcName;
 		
 		// Replace Name
@@ -1858,6 +1856,4 @@ public class NPCControl : MonoBehaviour {
 			heart.ShowHeart();				
 		}
 	}
-	
-	private static Dictionary<string, int> ex;
 }

@@ -132,7 +132,7 @@ public class PlayerControl : CharacterBehaviour {
 					StopAllCoroutines();
 					StartCoroutine(PlayerMove(Input.mousePosition));
 				} else {
-					PlayerMoveWhileClearing((Input.mousePosition));
+					PlayerMoveWhileClearing(Input.mousePosition);
 				}
 			}
 			Vector3 distance = door.position - trans.position;
@@ -337,8 +337,7 @@ public class PlayerControl : CharacterBehaviour {
 	}
 
 	public IEnumerator ClearAskInfo() {
-		int _count = gameManager.queueAsking.Count;
-		if(_count<=0) {
+		if(gameManager.queueAsking.Count<=0) {
 			PlayAnimation("on_askinfo", "stand2");
 		} else {
 			while(gameManager.queueAsking.Count>0) {
@@ -359,8 +358,7 @@ public class PlayerControl : CharacterBehaviour {
 	}
 
 	public IEnumerator ClearBuyBook() {
-		int _count = gameManager.queueBuying.Count;
-		if(_count<=0) {
+		if(gameManager.queueBuying.Count<=0) {
 			PlayAnimation("on_counter", "stand2");
 		} else {
 			while(gameManager.queueBuying.Count>0) {

@@ -28,7 +28,6 @@ public class PopUpManager : MonoBehaviour
     }
     public void ClickCloseLogin()
     {
-        DataManager DBListener=GameObject.Find("DatabaseListener").GetComponent<DataManager>();
         DataManager.player.profile[0].ShowCheerLogin=0;
         DataManager.SaveData();
 
@@ -36,7 +35,6 @@ public class PopUpManager : MonoBehaviour
     }
     public void CancelRateThis()
     {
-        DataManager DBListener=GameObject.Find("DatabaseListener").GetComponent<DataManager>();
         DataManager.player.profile[0].ShowRateThis=0;
         DataManager.SaveData();
 
@@ -44,9 +42,7 @@ public class PopUpManager : MonoBehaviour
     }
     public void GoToRateThis()
     {
-        DataManager DBListener=GameObject.Find("DatabaseListener").GetComponent<DataManager>();
-        string url=string.Empty;
-        url= "https://play.google.com/store/apps/details?id=th.co.dralano.bookstoredash";
+        string url= "https://play.google.com/store/apps/details?id=th.co.dralano.bookstoredash";
 
         DataManager.player.profile[0].ShowRateThis=-1;
         DataManager.SaveData();
@@ -76,7 +72,6 @@ public class PopUpManager : MonoBehaviour
 
     public void GoToSocial()
     {
-        DataManager DBListener=GameObject.Find("DatabaseListener").GetComponent<DataManager>();
         DataManager.player.profile[0].ShowCheerLogin=-1;
         DataManager.SaveData();
 

@@ -1170,8 +1170,6 @@ public class ShopManager : MonoBehaviour {
 
 	public void SetInStoreShop()
 	{
-		Transform itemPanel = panelInStoreShop.FindChild("Panel_Item");
-		
 		for(int i = 0; i < shopProfile.storeAccessories.Count; i++)
 		{
 			if(shopProfile.storeAccessories[i].HasItem == 1)
@@ -1541,7 +1539,7 @@ public class ShopManager : MonoBehaviour {
 			levelLabel.text = "Lv." + DataManager.player.profile[0].Level;
 			expLabel.text = shopProfile.myHappy + " / " + PlayerPrefs.GetInt("LevelEXP");
 			Vector4 newClip = expPanel.GetComponent<UIPanel>().clipRange;
-			newClip.x = ((float)shopProfile.myHappy/((float)PlayerPrefs.GetInt("LevelEXP"))) * expPanel.GetComponent<UIPanel>().clipRange.z - expPanel.GetComponent<UIPanel>().clipRange.z;
+			newClip.x = ((float)shopProfile.myHappy/PlayerPrefs.GetInt("LevelEXP")) * expPanel.GetComponent<UIPanel>().clipRange.z - expPanel.GetComponent<UIPanel>().clipRange.z;
 			expPanel.GetComponent<UIPanel>().clipRange = newClip;
 			abilitySprite.GetComponent<UISprite>().spriteName = "lv_" + levelConfig.ability.ToLower() + "_icon";
 			abilitySprite.GetComponent<UISprite>().MakePixelPerfect();

@@ -759,7 +759,7 @@ public class TitleManager : MonoBehaviour {
 		// parent keeps world scale, so localScale is reset to 1 afterwards.
 		GameObject ui = GameObject.Find("UI Root (2D)");
 		GameObject cheerGO = Instantiate(Resources.Load("Cheer"), Vector3.zero, Quaternion.identity) as GameObject;
-		cheerGO.transform.parent = ui.transform.GetChild(0).transform;
+		cheerGO.transform.parent = ui.transform.GetChild(0);
 		cheerGO.transform.localScale = Vector3.one;
 		cheerGO.name = "Cheer";
 		
