@@ -685,9 +685,9 @@ public class LeaderboardManager : MonoBehaviour
 			profileImgs.Clear();
 			// Page count rounds up: 23 entries give 3 pages, 20 give 2 and an empty list gives 0.
 			if(currentTopList.Count % MaxIndex == 0)
-				maxPage = currentTopList.Count / 10;
+				maxPage = currentTopList.Count / MaxIndex;
 			else
-				maxPage = (currentTopList.Count / 10) + 1;
+				maxPage = (currentTopList.Count / MaxIndex) + 1;
 			// Every rank gets the default picture first, so SetProfileImg can index any rank
 			// before downloads finish.
 			for(int i = 0;i < currentTopList.Count; i++)
