@@ -451,51 +451,44 @@ public class GameManager : MonoBehaviour
 				break;
 			case "boy1" :
 				GameObject firstBoy = (GameObject)Instantiate(npcBoy, spawnNpcNormalPoint.position, spawnNpcNormalPoint.rotation);
-				NPCControl firstControl1 = firstBoy.GetComponent<NPCControl>();
-				firstControl1.npcName = "tutorial1";
+				firstBoy.GetComponent<NPCControl>().npcName = "tutorial1";
 				countNPCInScene ++;
 				break;
 
 			case "deliverman1":
 				GameObject firstDelivery = (GameObject)Instantiate(npcDelivery, spawnNpcDeliverPoint.position, spawnNpcDeliverPoint.rotation);
-				NPCControl firstControl2 = firstDelivery.GetComponent<NPCControl>();
-				firstControl2.npcName = "delivery_tutorial";
+				firstDelivery.GetComponent<NPCControl>().npcName = "delivery_tutorial";
 				countNPCInScene ++;
 				break;
 
 			case "sitting1" :
 				GameObject firstSitting = (GameObject)Instantiate(npcSitting, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
-				NPCControl firstControl3 = firstSitting.GetComponent<NPCControl>();
-				firstControl3.npcName = "sitting_tutorial";
+				firstSitting.GetComponent<NPCControl>().npcName = "sitting_tutorial";
 				countNPCInScene ++;
 				break;
 
 			case "young1" :
 				GameObject firstTalking = (GameObject)Instantiate(npcYoung, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
-				NPCControl firstControl4 = firstTalking.GetComponent<NPCControl>();
-				firstControl4.npcName = "talking_tutorial";
+				firstTalking.GetComponent<NPCControl>().npcName = "talking_tutorial";
 				countNPCInScene ++;
 				break;
 
 			case "youngmother1" :
 				GameObject firstCrying = (GameObject)Instantiate(npcYngMom, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
-				NPCControl firstControl5 = firstCrying.GetComponent<NPCControl>();
-				firstControl5.npcName = "crying_tutorial";
+				firstCrying.GetComponent<NPCControl>().npcName = "crying_tutorial";
 				countNPCInScene ++;
 				break;
 
 			case "kid1" :
 				GameObject firstKid = (GameObject)Instantiate(npcKid, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
-				NPCControl firstControl6 = firstKid.GetComponent<NPCControl>();
-				firstControl6.npcName = "kid_tutorial";
+				firstKid.GetComponent<NPCControl>().npcName = "kid_tutorial";
 				countNPCInScene ++;
 				break;
 
 			case "santamoney1" :
 			case "santaheart1" :
 				GameObject firstSanta = (GameObject)Instantiate(npcSanta, spawnNpcDisturbPoint.position, spawnNpcDisturbPoint.rotation);
-				NPCControl firstControl7 = firstSanta.GetComponent<NPCControl>();
-				firstControl7.npcName = name + "_tutorial";
+				firstSanta.GetComponent<NPCControl>().npcName = name + "_tutorial";
 				countNPCInScene ++;
 				break;
 
